@@ -13,9 +13,9 @@ public class RotateToGroundNormal : MonoBehaviour {
     private void AdjustRotationToGroundNormal() {
         Vector3 OurPos = transform.position;
 
-        RaycastHit HitResult = new RaycastHit();
+        RaycastHit HitResult;
 
-        if (Physics.SphereCast(OurPos + (Vector3.up * 10), 0.2f, -Vector3.up, out HitResult, 50f, (int)RaycastHitLayers)) {
+        if (Physics.SphereCast(OurPos + (Vector3.up * 10), 0.2f, -Vector3.up, out HitResult, 50f, RaycastHitLayers)) {
             if(HitResult.collider.CompareTag("ShipBody"))
                 CurTagUnderAI = TagsUnderAI.ShipBody;
             else
