@@ -10,7 +10,7 @@ public class RotateToGroundNormal : MonoBehaviour {
     public EnemyHandler SelfEnemyHandler;
     public TagsUnderAI CurTagUnderAI;
 
-    private void AdjustRotationToGroundNormal() {
+    private void AdjustHeightToGround() {
         Vector3 OurPos = transform.position;
 
         RaycastHit HitResult;
@@ -30,7 +30,7 @@ public class RotateToGroundNormal : MonoBehaviour {
             return;
 
         if(SelfEnemyHandler.CurrentState != EnemyHandler.AIState.Dead) {
-            AdjustRotationToGroundNormal();
+            AdjustHeightToGround();
         }
     }
 }
